@@ -10,6 +10,7 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using System.Security;
 using System.Security.Cryptography;
+using b4_MK_MK_Msg_Out;
 
 namespace b4_MK_MK_Msg_Out_Configuration
 {
