@@ -83,9 +83,9 @@ namespace b4_MK_MK_Msg_Out
                 usercs = config.UserCS;
                 SecurePassword secpwdCS = new SecurePassword();
 
-                // The key string here must match the one used by Crypt in UpdateConfigFile, or the
-                // stored password can no longer be read.
-                string strCryptCS = secpwdCS.DeCrypt(config.PasswordCS, "PLACEHOLDER_KEY_CS");
+                // The key string here must match the one used by Crypt in UpdateConfigFile and by
+                // b4_MK_MK_Msg_Out_Configuration.exe, or the stored password can no longer be read.
+                string strCryptCS = secpwdCS.DeCrypt(config.PasswordCS, "<CS-PASSWORD-KEY>");
                 passwordcs = strCryptCS;
                 selectstrcs = config.SelectstrCS;
                 dbserverb4 = config.DBServerB4;
@@ -95,7 +95,7 @@ namespace b4_MK_MK_Msg_Out
                 userb4 = config.UserB4;
                 SecurePassword secpwdb4 = new SecurePassword();
 
-                string strCryptb4 = secpwdb4.DeCrypt(config.PasswordB4, "PLACEHOLDER_KEY_B4");
+                string strCryptb4 = secpwdb4.DeCrypt(config.PasswordB4, "<B4-PASSWORD-KEY>");
                 passwordb4 = strCryptb4;
                 selectstrb4 = config.SelectstrB4;
 
@@ -451,10 +451,10 @@ namespace b4_MK_MK_Msg_Out
             SecurePassword secpwdCS = new SecurePassword();
             // The decrypted passwords are encrypted again before saving. A new IV is used on every
             // call, so the stored text changes on every run even when the password does not.
-            string strcryptCS = secpwdCS.Crypt(passwordcs, "PLACEHOLDER_KEY_CS");
+            string strcryptCS = secpwdCS.Crypt(passwordcs, "<CS-PASSWORD-KEY>");
             passwordcs = strcryptCS;
             SecurePassword secpwdb4 = new SecurePassword();
-            string strcryptb4 = secpwdb4.Crypt(passwordb4, "PLACEHOLDER_KEY_B4");
+            string strcryptb4 = secpwdb4.Crypt(passwordb4, "<B4-PASSWORD-KEY>");
             passwordb4 = strcryptb4;
 
             //Set the members of the object that you want to seralize and pass that as the root node instead of "this" object.
