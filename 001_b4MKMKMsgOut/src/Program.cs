@@ -122,10 +122,9 @@ namespace b4_MK_MK_Msg_Out
             {
                 seconds = Convert.ToInt32(maxtime) * 60;
             }
-            // With the custom format "#.##", an int prints as plain digits (300 gives "300"), but
-            // zero prints as an empty string, so a run in the same second as the last one puts
-            // nothing in place of [LetzterCheck].
-            zeitDiff = seconds.ToString("#.##");
+            // The format "0" prints plain digits (300 gives "300") and also "0" for a run in the
+            // same second as the last one, so [LetzterCheck] never becomes empty.
+            zeitDiff = seconds.ToString("0");
             // The CS query template must contain the literal token [LetzterCheck]. It is replaced
             // with the window in seconds, and the query is then run as is.
             selectstrnewcs = selectstrcs.Replace("[LetzterCheck]", zeitDiff);

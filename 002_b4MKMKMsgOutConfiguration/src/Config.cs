@@ -1367,8 +1367,8 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 if (secondsdifference > (Convert.ToInt32(maxtime) * 60))
                     secondsdifference = (Convert.ToInt32(maxtime) * 60);
                 
-                // "#.##" on an int gives just the digits, for example 600 becomes "600".
-                timedifference = secondsdifference.ToString("#.##");
+                // "0" on an int gives just the digits, for example 600 becomes "600" and 0 stays "0".
+                timedifference = secondsdifference.ToString("0");
 
                 // Fills the [LetzterCheck] placeholder of the CS select string. The default query
                 // then takes interchanges whose transmit time lies within the last that many
