@@ -123,7 +123,7 @@ sealed class Database : IDisposable
     void FillSysdatabases(string schema)
     {
         Run($"DROP TABLE IF EXISTS {schema}.sysdatabases; CREATE TABLE {schema}.sysdatabases (name NVARCHAR(128), dbid SMALLINT, crdate DATETIME)");
-        var names = SystemDatabases.Select(n => (n, DateTime.Now)).Concat(Directory.GetFiles(Program.DataDir, "*.db")
+        var names = SystemDatabases.Select(n => (n, DateTime.Now)).Concat(Directory.GetFiles(Program.DataDir, "*.db").Order()
             .Select(f => (Path.GetFileNameWithoutExtension(f), File.GetCreationTime(f))));
         short dbid = 0;
         foreach (var (name, created) in names)
