@@ -137,6 +137,9 @@ namespace b4_MK_MK_Msg_Out
 
                     FillDataSetCS();
                     PrintStatusCS(countercs, resultcs);
+                    // lastcheck advances only after a run that read and copied every row, so
+                    // after an UNDETERMINED run the next one reads the same window again.
+                    UpdateConfigFile();
                 }
                 else
                 {
@@ -155,10 +158,8 @@ namespace b4_MK_MK_Msg_Out
                 CloseConnectionB4();
             }
 
-            // These steps run whether or not the database steps succeeded, so lastcheck advances
-            // even after an UNDETERMINED run.
+            // resultCS.dat is written whether or not the database steps succeeded.
             WriteDatasetToXmlCS(basedir + "resultCS.dat");
-            UpdateConfigFile();
         }
 
 
@@ -280,15 +281,16 @@ namespace b4_MK_MK_Msg_Out
                     dsCS.Clear();
                     dsCS.Reset();
                     DataTable datatable = new DataTable();
+                    // Each result set brings its own columns, or none for a statement without rows.
+                    schemaTableCS = drCS.GetSchemaTable();
 
                     if (schemaTableCS != null)
                     {
 
                         MakeConnectionInsertB4();
 
-                        // Columns are built from the schema taken in MakeConnectionCS, and values
-                        // are then copied by position, so the query's column order must match that
-                        // schema.
+                        // Columns are built from the schema of this result set, and values are
+                        // then copied by position.
                         for (int e = 0; e < schemaTableCS.Rows.Count; e++)
                         {
                             DataRow r = schemaTableCS.Rows[e];
@@ -314,7 +316,7 @@ namespace b4_MK_MK_Msg_Out
                             // Absender#Empfaenger#Datenaustauschreferenz#An_EDI#type entries
                             // separated by ";".
                             countercs = countercs + 1;
-                            if (row[drDatenaustauschreferenzcs] != null)
+                            if (row[drDatenaustauschreferenzcs] != DBNull.Value)
                             {
                                 resultcs = resultcs + row[drAbsendercs] + "#" + row[drEmpfaengercs] + "#" + row[drDatenaustauschreferenzcs] + "#" + row[drEdiTimecs] + "#" + NachrichtenTyp + ";";
                             }
@@ -334,12 +336,13 @@ namespace b4_MK_MK_Msg_Out
 
                             // One insert runs per CS row on the B4 connection, inside the read
                             // loop. A failing insert raises a SqlException, which ends the whole
-                            // fill, and the rows already inserted stay.
+                            // fill; the rows already inserted stay and are read again next run.
                             SqlCommand baancmd = new SqlCommand(selectstrinsertnewb4, mssqlconnB4);
                             baancmd.CommandTimeout = 60; //in Sekunden
                             baancmd.ExecuteNonQuery();
 
                         }
+                        CloseConnectionB4();
 
                     }
                     else
@@ -358,9 +361,10 @@ namespace b4_MK_MK_Msg_Out
                     }
                 } while (drCS.NextResult());
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                Console.WriteLine("UNDETERMINED:" + ex.Message );
+                // Main reports the error and leaves lastcheck, so the rows are read again next run.
+                throw;
             }
         }
 
@@ -424,9 +428,10 @@ namespace b4_MK_MK_Msg_Out
             {
                 mssqlconnB4.Open();
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                Console.WriteLine("UNDETERMINED:" + ex.Message );
+                // Without the B4 connection no row can be copied: Main reports the error.
+                throw;
             }
         }
         public static void CloseConnectionB4()

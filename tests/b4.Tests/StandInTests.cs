@@ -74,6 +74,34 @@ namespace b4.Tests
 
             Assert.Equal("UP:Keine neuen MAKO-Eintraege gefunden.", Programs.Run(dir, "b4_MK_MK_Msg_Out.exe").TrimEnd());
             Assert.Equal(2, StandIn.Select("B4", "SELECT ReferenceKey FROM b4EDI").Rows.Count);
+
+            // A refused CS select, a refused B4 login and a failing B4 insert give UNDETERMINED and
+            // leave Lastcheck, so the run after them still copies the interchange.
+            StandIn.Sql("CS", "DELETE FROM edinterchange");
+            StandIn.Interchange("ABS4", "EMPF4", "CS0004", first);
+            string config = Path.Combine(dir, "config.dat");
+            var good = Programs.Load<MsgOut.ConfigFile>(config);
+            good.Lastcheck = now.AddMinutes(-5).ToString();
+            var faults = new Action<MsgOut.ConfigFile>[]
+            {
+                c => c.SelectstrCS = "SELECT edeicreferenz AS Datenaustauschreferenz FROM keinetabelle",
+                c => c.PasswordB4 = new MsgOut.SecurePassword().Crypt("falsch", "<B4-PASSWORD-KEY>"),
+                c => c.DatabaseB4 = "CS"
+            };
+            foreach (Action<MsgOut.ConfigFile> fault in faults)
+            {
+                Programs.Save(config, good);
+                var broken = Programs.Load<MsgOut.ConfigFile>(config);
+                fault(broken);
+                Programs.Save(config, broken);
+                string output = Programs.Run(dir, "b4_MK_MK_Msg_Out.exe");
+                Assert.StartsWith("UNDETERMINED:", output);
+                Assert.DoesNotContain("DOWN:", output);
+                Assert.Equal(good.Lastcheck, Programs.Load<MsgOut.ConfigFile>(config).Lastcheck);
+            }
+            Programs.Save(config, good);
+            Assert.Equal("DOWN:1 neuen MAKO-Eintrag gefunden " + Entry("ABS4", "EMPF4", "CS0004", first), Programs.Run(dir, "b4_MK_MK_Msg_Out.exe").TrimEnd());
+            Assert.Equal(3, StandIn.Select("B4", "SELECT ReferenceKey FROM b4EDI").Rows.Count);
         }
 
         [Fact]

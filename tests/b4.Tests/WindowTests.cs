@@ -38,12 +38,13 @@ namespace b4.Tests
             Assert.StartsWith("INSERT INTO b4EDI", saved.SelectstrinsertB4);
             Assert.Equal(lastcheck.ToString(), saved.Lastcheck);
 
-            // No database server here: the check gets past decrypting and reports the connection error.
+            // No database server here: the check gets past decrypting, reports the connection error
+            // and leaves Lastcheck for the next run.
             string output = Programs.Run(Programs.Bin, "b4_MK_MK_Msg_Out.exe");
             Assert.StartsWith("UNDETERMINED:", output);
             Assert.DoesNotContain("Config muss", output);
             Assert.DoesNotContain("Exception", output);
-            Assert.NotEqual(lastcheck.ToString(), Programs.Load<MsgOut.ConfigFile>(config).Lastcheck);
+            Assert.Equal(lastcheck.ToString(), Programs.Load<MsgOut.ConfigFile>(config).Lastcheck);
 
             Programs.Window(window =>
             {
