@@ -192,7 +192,9 @@ namespace b4_MK_WF_Ctrl_In
 				{
 					DataTable table = new DataTable();
 					// GetSchemaTable returns null for a statement that returns no rows, such as an
-					// UPDATE; that case records only the affected-row count.
+					// UPDATE; that case records only the affected-row count. Each result set brings
+					// its own columns.
+					schemaTable = dr.GetSchemaTable();
 					if (schemaTable != null)
 					{
 						// A query returning records was executed.
@@ -243,8 +245,9 @@ namespace b4_MK_WF_Ctrl_In
 					}
 				} while(dr.NextResult());
 			}
-			catch (SqlException e) {
-				Console.WriteLine("UNDETERMINED:" + e.Message);
+			catch (SqlException) {
+				// Main reports the error as UNDETERMINED instead of a status from a partial count.
+				throw;
 			}
 		}
 		

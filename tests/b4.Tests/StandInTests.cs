@@ -215,13 +215,19 @@ namespace b4.Tests
         {
             StandIn.B4Entry("ABS1", "EMPF1", "REF1", DateTime.Now, "CTRL1");
             StandIn.B4Entry("ABS2", "EMPF2", "REF2", DateTime.Now, null);
-            string dir = CtrlIn("SELECT ReferenceKey AS Datenaustauschreferenz FROM b4EDI WHERE ReferenceKey = '[Datenaustauschreferenz]' AND ControlKey IS NOT NULL");
+            string select = "SELECT ReferenceKey AS Datenaustauschreferenz FROM b4EDI WHERE ReferenceKey = '[Datenaustauschreferenz]' AND ControlKey IS NOT NULL";
+            string dir = CtrlIn(select);
 
             Assert.Equal("DOWN:EDI Control Eintrag im Workflow gefunden. Absender: ABS1, Empfaenger: EMPF1, Datenaustauschreferenz: REF1",
                 Programs.Run(dir, "b4_MK_WF_Ctrl_In.exe", "REF1 EMPF1 ABS1").TrimEnd());
             Assert.Equal("UP:EDI Control Eintrag im Workflow nicht gefunden! Absender: ABS2, Empfaenger: EMPF2, Datenaustauschreferenz: REF2",
                 Programs.Run(dir, "b4_MK_WF_Ctrl_In.exe", "REF2 EMPF2 ABS2").TrimEnd());
             Assert.True(File.Exists(Path.Combine(dir, "result.dat")));
+
+            // A second result set with other columns is read with its own columns.
+            string twoSets = CtrlIn(select + "; SELECT ControlKey, ReferenceKey AS Datenaustauschreferenz FROM b4EDI WHERE ReferenceKey = '[Datenaustauschreferenz]'");
+            Assert.Equal("DOWN:EDI Control Eintrag im Workflow gefunden. Absender: ABS1, Empfaenger: EMPF1, Datenaustauschreferenz: REF1REF1",
+                Programs.Run(twoSets, "b4_MK_WF_Ctrl_In.exe", "REF1 EMPF1 ABS1").TrimEnd());
         }
 
         // A login and a select that the server refuses give UNDETERMINED with the server's message.
