@@ -690,8 +690,8 @@ namespace b4_MK_MK_Msg_Out_Configuration
                     if (schemaTableCS != null)
                     {
                         // Opens the B4 insert connection once per result set, before the rows are
-                        // read. mssqlconnB4 is later replaced by MakeConnectionB4 in
-                        // buttonTest_Click.
+                        // read, and closes it after them. mssqlconnB4 is later replaced by
+                        // MakeConnectionB4 in buttonTest_Click.
                         MakeConnectionInsertB4();
 
                         // Hier kommt SchemaTable ins Spiel um gefundene Column in drCS
@@ -726,7 +726,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
                             // match the aliases of the select string. A missing alias throws here
                             // and ends the whole read in the catch below. Each row is appended as
                             // "Absender#Empfaenger#Referenz#An_EDI#Nachrichtentyp;".
-                            if ((workRowcs[drDatenaustauschreferenzcs]) != null)
+                            if ((workRowcs[drDatenaustauschreferenzcs]) != DBNull.Value)
                                 resultcs = resultcs + workRowcs[drAbsendercs] + "#" + workRowcs[drEmpfaengercs] + "#" + workRowcs[drDatenaustauschreferenzcs] + "#" + workRowcs[drEdiTimecs] + "#" + nachrichtentyp + ";";
 
                             dtcs.Rows.Add(workRowcs);
@@ -750,6 +750,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
                             }
 
                         }
+                        CloseConnectionB4();
                     }
                     else
                     {
@@ -760,9 +761,10 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 } while (drCS.NextResult()); // Ende do-while-Schleife
 
             }
-            catch (Exception ex)
+            catch (Exception)
             {
-                MessageBox.Show(ex.Message, "Fehler", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                // buttonTest_Click shows the error and leaves lastcheck where it was.
+                throw;
             }
 
         }
@@ -1014,7 +1016,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
         /// <summary>
         /// Opens the connection used for the b4EDI inserts. If it fails, the error is shown and the
-        /// connection stays closed, so the first insert throws and FillDataSetCS reports it.
+        /// connection stays closed, so the first insert throws and buttonTest_Click reports it.
         /// </summary>
         public void MakeConnectionInsertB4()
         {
@@ -1210,7 +1212,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
                             // The same alias rule applies here: drAbsenderb4 and the other name
                             // fields must match the B4 select string.
-                            if ((workRowb4[drDatenaustauschreferenzb4]) != null)
+                            if ((workRowb4[drDatenaustauschreferenzb4]) != DBNull.Value)
                                 resultb4 = resultb4 + workRowb4[drAbsenderb4] + "#" + workRowb4[drEmpfaengerb4] + "#" + workRowb4[drDatenaustauschreferenzb4] + "#" + workRowb4[drEdiTimeb4] + "#" + nachrichtentyp + ";";
 
                             dtb4.Rows.Add(workRowb4);
@@ -1383,8 +1385,8 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
                 if (MakeConnectionCS())
                 {
-                    // FillDataSetCS reports its own errors, so the grid, file and status below are
-                    // still produced after a failed read.
+                    // An error in FillDataSetCS goes to the catch below, so lastcheck only moves
+                    // on after every row was read and inserted.
                     FillDataSetCS();
 
                     BindingSource bindingSourceCS = new BindingSource();

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Diagnostics;
@@ -134,6 +135,26 @@ namespace b4.Tests
         {
             window.Get<Button>(button).PerformClick();
             Application.DoEvents();
+        }
+
+        // Presses the button while a timer closes each MessageBox that it opens; gives their captions.
+        public static List<string> PressPastMessageBoxes(this Form window, string button)
+        {
+            var captions = new List<string>();
+            using (var timer = new System.Windows.Forms.Timer { Interval = 200 })
+            {
+                timer.Tick += (sender, e) =>
+                {
+                    foreach (Form box in Application.OpenForms.Cast<Form>().Where(f => f != window).ToList())
+                    {
+                        captions.Add(box.Text);
+                        box.Close();
+                    }
+                };
+                timer.Start();
+                window.Press(button);
+            }
+            return captions;
         }
 
         // Fills the CS and B4 settings of the window as a user would type them.

@@ -130,6 +130,14 @@ namespace b4.Tests
                 Assert.Equal("2 unbearbeitete MAKO-Eintraege in B4-DB gefunden.", window.Get<TextBox>("textBoxAusgabestringB4").Text);
                 Assert.True(Convert.ToDateTime(window.Get<TextBox>("textBoxLastCheck").Text) >= now.AddSeconds(-1));
                 Assert.True(window.Get<CheckBox>("checkBoxDisableDbB4").Checked);
+
+                // A failing insert into B4 is shown and leaves "Letzte Prüfung" where it was.
+                string lastcheck = now.AddMinutes(-10).ToString();
+                window.Get<TextBox>("textBoxLastCheck").Text = lastcheck;
+                window.Get<TextBox>("textBoxDatenbankB4").Text = "CS";
+                window.Get<CheckBox>("checkBoxDisableDbB4").Checked = false;
+                Assert.Equal(new[] { "Fehler" }, window.PressPastMessageBoxes("buttonTest"));
+                Assert.Equal(lastcheck, window.Get<TextBox>("textBoxLastCheck").Text);
             });
             Assert.Equal(2, StandIn.Select("B4", "SELECT ReferenceKey FROM b4EDI").Rows.Count);
             Assert.True(File.Exists(Path.Combine(Programs.Bin, "resultCS.dat")));
