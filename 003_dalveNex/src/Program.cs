@@ -213,8 +213,8 @@ namespace dalveNex
                 {
                     // Deklaration einer neuen DataTable
                     DataTable myTable = new DataTable();
-                    // GetSchemaTable is read only for the first result set, in MakeConnection;
-                    // later sets reuse that column list, so they must have the same column layout.
+                    // Each result set brings its own column list, or none for a statement without rows.
+                    schemaTable = dr.GetSchemaTable();
                     if (schemaTable != null) // Wenn DataTable nicht null ist (Befüllung mit Schema) dann
                     {
                         for (int i = 0; i < schemaTable.Rows.Count; i++)
@@ -241,10 +241,9 @@ namespace dalveNex
                             // The counter includes every row of every result set, and any count
                             // above zero is reported as DOWN.
                             counter += 1;
-                            // A database NULL is stored in the row as DBNull.Value, not null, so
-                            // this test is true for every row and each row adds one entry to the
-                            // status line.
-                            if (myDataRow[drDatenaustauschreferenz] != null)
+                            // A database NULL is stored in the row as DBNull.Value, so a row without
+                            // a Datenaustauschreferenz is counted but adds no entry to the status line.
+                            if (myDataRow[drDatenaustauschreferenz] != DBNull.Value)
                             {
                                 // Every result row must contain the columns Absender, Empfaenger,
                                 // Datenaustauschreferenz and An_EDI; a missing column throws
@@ -266,9 +265,10 @@ namespace dalveNex
                     }
                 } while (dr.NextResult());
             }
-            catch (SqlException ex)
+            catch (SqlException)
             {
-                Console.WriteLine("UNDETERMINED:" + ex.Message);
+                // Main reports the error as UNDETERMINED instead of a status from a partial count.
+                throw;
             }
         }
 

@@ -206,12 +206,18 @@ namespace b4.Tests
             DateTime recent = DateTime.Now.AddMinutes(-1);
             StandIn.B4Entry("ABS1", "EMPF1", "REF1", recent, null);
             StandIn.B4Entry("ABS2", "EMPF2", "REF2", recent.AddMinutes(-30), null);
-            string dir = DalveNex(StandIn.Password, "SELECT SenderID AS Absender, ReceiverID AS Empfaenger, ReferenceKey AS Datenaustauschreferenz, WFInTime AS An_EDI FROM b4EDI WHERE WFInTime BETWEEN DATEADD(MINUTE, -[Minuten], CURRENT_TIMESTAMP) AND CURRENT_TIMESTAMP");
+            string select = "SELECT SenderID AS Absender, ReceiverID AS Empfaenger, ReferenceKey AS Datenaustauschreferenz, WFInTime AS An_EDI FROM b4EDI WHERE WFInTime BETWEEN DATEADD(MINUTE, -[Minuten], CURRENT_TIMESTAMP) AND CURRENT_TIMESTAMP";
+            string dir = DalveNex(StandIn.Password, select);
 
             string month = DateTime.Now.Month >= 4 && DateTime.Now.Month <= 9 ? "FV" : "HV";
             Assert.Equal("DOWN:1 new EDI entries found in Workflow ABS1#EMPF1#REF1#" + recent.ToString(German) + "#" + month + DateTime.Now.Year + ";",
                 Programs.Run(dir, "dalveNex.exe").TrimEnd());
             Assert.True(File.Exists(Path.Combine(dir, "result.dat")));
+
+            // An error while the results are read gives UNDETERMINED, not a status from the rows before it.
+            string output = Programs.Run(DalveNex(StandIn.Password, select + "; SELECT ReferenceKey FROM keinetabelle"), "dalveNex.exe");
+            Assert.StartsWith("UNDETERMINED:SQLite Error 1: 'no such table: keinetabelle'.", output);
+            Assert.DoesNotContain("DOWN:", output);
 
             StandIn.Sql("B4", "DELETE FROM b4EDI WHERE ReferenceKey = @reference", new SqlParameter("@reference", "REF1"));
             Assert.Equal("UP:Keine neuen EDI Eintraege im Workflow gefunden.", Programs.Run(dir, "dalveNex.exe").TrimEnd());
