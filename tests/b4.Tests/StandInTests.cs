@@ -39,7 +39,7 @@ namespace b4.Tests
             Programs.InWindowDomain(MakoCheck);
         }
 
-        // Job 1 with the config.dat that the window saved: CS plain server, B4 through server\instance.
+        // The MAKO check with the config.dat that the window saved: CS plain server, B4 through server\instance.
         static void MakoCheck()
         {
             DateTime now = DateTime.Now;
@@ -110,7 +110,7 @@ namespace b4.Tests
             Programs.InWindowDomain(WindowTest);
         }
 
-        // Job 3 with "B4-DB Eintrag unterdrücken" unticked.
+        // The window's Test with "B4-DB Eintrag unterdrücken" unticked.
         static void WindowTest()
         {
             DateTime now = DateTime.Now;
@@ -151,7 +151,7 @@ namespace b4.Tests
             Programs.InWindowDomain(DatabaseSearch);
         }
 
-        // Job 4, CS with the plain server, B4 through server\instance.
+        // SQL-Datenbank suchen, CS with the plain server, B4 through server\instance.
         static void DatabaseSearch()
         {
             Programs.Clean();
@@ -199,7 +199,7 @@ namespace b4.Tests
             return dir;
         }
 
-        // Job 6: the entries of the last [Minuten] minutes.
+        // The workflow check: the entries of the last [Minuten] minutes.
         [Fact]
         public void WorkflowCheckReportsEntriesOfInterval()
         {
@@ -223,7 +223,7 @@ namespace b4.Tests
             Assert.Equal("UP:Keine neuen EDI Eintraege im Workflow gefunden.", Programs.Run(dir, "dalveNex.exe").TrimEnd());
         }
 
-        // Job 7: the control entry of one Datenaustauschreferenz.
+        // The control check: the control entry of one Datenaustauschreferenz.
         [Fact]
         public void ControlCheckFindsEntryOfReference()
         {

@@ -8,7 +8,7 @@ namespace b4.Tests
 {
     public class WindowTests
     {
-        // Job 2: defaults, Speichern, the check reads that config.dat, the window shows the saved values again.
+        // The window: defaults, Speichern, the check reads that config.dat, the window shows the saved values again.
         [Fact]
         public void SavedConfigurationIsReadByCheckAndWindow()
         {
