@@ -60,8 +60,7 @@ namespace b4_MK_MK_Msg_Out
         {
             // Any command line argument gives an UNDETERMINED line and exit code 0, because the
             // tool is meant to be called with no arguments.
-            int len = args.Length;
-            if (len > 0)
+            if (args.Length > 0)
             {
                 Console.WriteLine("UNDETERMINED:Aufruf Programmname");
                 Environment.Exit(0);
@@ -85,8 +84,7 @@ namespace b4_MK_MK_Msg_Out
 
                 // The key string here must match the one used by Crypt in UpdateConfigFile and by
                 // b4_MK_MK_Msg_Out_Configuration.exe, or the stored password can no longer be read.
-                string strCryptCS = secpwdCS.DeCrypt(config.PasswordCS, "<CS-PASSWORD-KEY>");
-                passwordcs = strCryptCS;
+                passwordcs = secpwdCS.DeCrypt(config.PasswordCS, "<CS-PASSWORD-KEY>");
                 selectstrcs = config.SelectstrCS;
                 dbserverb4 = config.DBServerB4;
                 instanzb4 = config.InstanzB4;
@@ -95,8 +93,7 @@ namespace b4_MK_MK_Msg_Out
                 userb4 = config.UserB4;
                 SecurePassword secpwdb4 = new SecurePassword();
 
-                string strCryptb4 = secpwdb4.DeCrypt(config.PasswordB4, "<B4-PASSWORD-KEY>");
-                passwordb4 = strCryptb4;
+                passwordb4 = secpwdb4.DeCrypt(config.PasswordB4, "<B4-PASSWORD-KEY>");
                 selectstrb4 = config.SelectstrB4;
 
                 selectstrinsertb4 = config.SelectstrinsertB4;
@@ -455,11 +452,9 @@ namespace b4_MK_MK_Msg_Out
             SecurePassword secpwdCS = new SecurePassword();
             // The decrypted passwords are encrypted again before saving. A new IV is used on every
             // call, so the stored text changes on every run even when the password does not.
-            string strcryptCS = secpwdCS.Crypt(passwordcs, "<CS-PASSWORD-KEY>");
-            passwordcs = strcryptCS;
+            passwordcs = secpwdCS.Crypt(passwordcs, "<CS-PASSWORD-KEY>");
             SecurePassword secpwdb4 = new SecurePassword();
-            string strcryptb4 = secpwdb4.Crypt(passwordb4, "<B4-PASSWORD-KEY>");
-            passwordb4 = strcryptb4;
+            passwordb4 = secpwdb4.Crypt(passwordb4, "<B4-PASSWORD-KEY>");
 
             //Set the members of the object that you want to seralize and pass that as the root node instead of "this" object.
             ConfigFile ConfigData = new ConfigFile

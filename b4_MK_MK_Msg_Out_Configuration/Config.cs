@@ -137,8 +137,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 SecurePassword spcs = new SecurePassword();
                 // The CS and B4 passwords use separate keys. Each key must match the one used when
                 // saving.
-                string sxcs = spcs.DeCrypt(config.PasswordCS, "<CS-PASSWORD-KEY>");
-                textBoxPasswortCS.Text = sxcs;
+                textBoxPasswortCS.Text = spcs.DeCrypt(config.PasswordCS, "<CS-PASSWORD-KEY>");
                 textBoxSelectStringCS.Text = config.SelectstrCS;
 
                 textBoxDatenbankserverB4.Text = config.DBServerB4;
@@ -148,8 +147,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 textBoxBenutzerB4.Text = config.UserB4;
                 // Entschlüsselt das Passwort aus der config.dat
                 SecurePassword spb4 = new SecurePassword();
-                string sxb4 = spb4.DeCrypt(config.PasswordB4, "<B4-PASSWORD-KEY>");
-                textBoxPasswortB4.Text = sxb4;
+                textBoxPasswortB4.Text = spb4.DeCrypt(config.PasswordB4, "<B4-PASSWORD-KEY>");
                 // The B4 select and insert strings have no text box. They are kept only in
                 // config.dat or come from the defaults below.
                 selectstrb4 = config.SelectstrB4;
@@ -263,12 +261,10 @@ namespace b4_MK_MK_Msg_Out_Configuration
             SecurePassword spcs = new SecurePassword();
             // The key strings must be the same ones that the constructor passes to DeCrypt, or the
             // saved passwords cannot be read back.
-            string sxcs = spcs.Crypt(passwordcs, "<CS-PASSWORD-KEY>");
-            passwordcs = sxcs;
+            passwordcs = spcs.Crypt(passwordcs, "<CS-PASSWORD-KEY>");
 
             SecurePassword spb4 = new SecurePassword();
-            string sxb4 = spb4.Crypt(passwordb4, "<B4-PASSWORD-KEY>");
-            passwordb4 = sxb4;
+            passwordb4 = spb4.Crypt(passwordb4, "<B4-PASSWORD-KEY>");
 
             // Serialisiert die Konfiguration und schreibt sie in die config.dat
             
@@ -276,7 +272,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
             FileStream configWriter;
             ConfigFile config;
 
-            ConfigFile cf = new ConfigFile()
+            config = new ConfigFile()
             {
                 DBServerCS = dbservercs,
                 InstanzCS = instanzcs,
@@ -299,8 +295,6 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 Lastcheck = lastcheck
             };
 
-            config = cf;
-
             // FileMode.Create replaces any existing config.dat completely.
             configWriter = new FileStream(basedir + "config.dat", FileMode.Create, FileAccess.Write);
             serializer = new XmlSerializer(typeof(ConfigFile));
@@ -322,8 +316,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
 
             SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
-            DataTable dataTable = new DataTable();
-            dataTable = instance.GetDataSources();
+            DataTable dataTable = instance.GetDataSources();
 
             comboBoxLocateServerCS.Items.Clear();
 
@@ -453,9 +446,6 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
                     foreach (DataRow datcs in dt.Rows)
                     {
-                        string dbname = datcs.Field<string>("database_name");
-                        short dbid = datcs.Field<short>("dbid");
-
                         // The system databases are filtered by substring, so a user database whose
                         // name contains "model" or "master" is hidden as well.
                         if ((!datcs["database_name"].ToString().Trim().Contains("master")) && (!datcs["database_name"].ToString().Trim().Contains("tempdb")) && (!datcs["database_name"].ToString().Trim().Contains("model")) && (!datcs["database_name"].ToString().Trim().Contains("msdb")))
@@ -810,8 +800,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
 
             SqlDataSourceEnumerator instance = SqlDataSourceEnumerator.Instance;
-            DataTable dataTable = new DataTable();
-            dataTable = instance.GetDataSources();
+            DataTable dataTable = instance.GetDataSources();
 
             comboBoxLocateServerB4.Items.Clear();
 
@@ -927,8 +916,6 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
                     foreach (DataRow datb4 in dt.Rows)
                     {
-                        string dbname = datb4.Field<string>("database_name");
-                        short dbid = datb4.Field<short>("dbid");
                         if ((!datb4["database_name"].ToString().Trim().Contains("master")) && (!datb4["database_name"].ToString().Trim().Contains("tempdb")) && (!datb4["database_name"].ToString().Trim().Contains("model")) && (!datb4["database_name"].ToString().Trim().Contains("msdb")))
                         comboBoxLocateDatabaseB4.Items.Add(datb4["database_name"].ToString().Trim());
                     }
@@ -1297,12 +1284,10 @@ namespace b4_MK_MK_Msg_Out_Configuration
             SecurePassword spcs = new SecurePassword();
             // Encrypts from the text boxes rather than from the fields, so a second save does not
             // encrypt text that is already encrypted.
-            string sxcs = spcs.Crypt(textBoxPasswortCS.Text, "<CS-PASSWORD-KEY>");
-            passwordcs = sxcs;
+            passwordcs = spcs.Crypt(textBoxPasswortCS.Text, "<CS-PASSWORD-KEY>");
 
             SecurePassword spb4 = new SecurePassword();
-            string sxb4 = spb4.Crypt(textBoxPasswortB4.Text, "<B4-PASSWORD-KEY>");
-            passwordb4 = sxb4;
+            passwordb4 = spb4.Crypt(textBoxPasswortB4.Text, "<B4-PASSWORD-KEY>");
 
             // Serialisiert die Konfiguration und schreibt sie in die config.dat
 
@@ -1310,7 +1295,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
             FileStream configWriter;
             ConfigFile config;
 
-            ConfigFile cf = new ConfigFile()
+            config = new ConfigFile()
             {
                 DBServerCS = dbservercs,
                 InstanzCS = instanzcs,
@@ -1332,8 +1317,6 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 Maxtime = maxtime,
                 Lastcheck = lastcheck
             };
-
-            config = cf;
 
             configWriter = new FileStream(basedir + "config.dat", FileMode.Create, FileAccess.Write);
             serializer = new XmlSerializer(typeof(ConfigFile));
@@ -1389,13 +1372,9 @@ namespace b4_MK_MK_Msg_Out_Configuration
                     // on after every row was read and inserted.
                     FillDataSetCS();
 
-                    BindingSource bindingSourceCS = new BindingSource();
-                    bindingSourceCS.DataSource = dsCS.Tables;
                     // Only the last table exists after FillDataSetCS, because the data set is
                     // reset for each result set.
-                    bindingSourceCS.DataSource = dsCS.Tables[dsCS.Tables.Count - 1];
-
-                    dataGridViewErgebnisCS.DataSource = bindingSourceCS.DataSource;
+                    dataGridViewErgebnisCS.DataSource = dsCS.Tables[dsCS.Tables.Count - 1];
                     // The grid settings assume at least four columns, as in the default select
                     // string. With fewer columns, the catch below reports the error.
                     dataGridViewErgebnisCS.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
@@ -1424,11 +1403,7 @@ namespace b4_MK_MK_Msg_Out_Configuration
                 {
                     FillDataSetB4();
 
-                    BindingSource bindingSourceB4 = new BindingSource();
-                    bindingSourceB4.DataSource = dsB4.Tables;
-                    bindingSourceB4.DataSource = dsB4.Tables[dsB4.Tables.Count - 1];
-
-                    dataGridViewErgebnisB4.DataSource = bindingSourceB4.DataSource;
+                    dataGridViewErgebnisB4.DataSource = dsB4.Tables[dsB4.Tables.Count - 1];
                     dataGridViewErgebnisB4.Columns[0].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
                     dataGridViewErgebnisB4.Columns[1].AutoSizeMode = DataGridViewAutoSizeColumnMode.AllCells;
                     dataGridViewErgebnisB4.Columns[2].AutoSizeMode = DataGridViewAutoSizeColumnMode.Fill;

@@ -82,8 +82,7 @@ namespace b4_MK_WF_Ctrl_In
 				SecurePassword sp = new SecurePassword();
 				// The stored password must have been produced by Crypt with this same passphrase,
 				// or decryption fails or yields other text.
-				String pw = sp.DeCrypt(config.Password,"CONFIG_PASSWORD_KEY"); 
-				password = pw;
+				password = sp.DeCrypt(config.Password,"CONFIG_PASSWORD_KEY"); 
 				
 				hotfix   = config.Hotfix;
 				intervall= config.Intervall;
@@ -392,8 +391,7 @@ namespace b4_MK_WF_Ctrl_In
             cryptstream.Close();
             rijndael.Clear();       // setzt alle ressourcen vom provider zurück                       
 
-            String cryptedStr = Convert.ToBase64String(encryptedData);
-            return cryptedStr;
+            return Convert.ToBase64String(encryptedData);
         }
 
         /// <summary>  
@@ -431,8 +429,7 @@ namespace b4_MK_WF_Ctrl_In
             Int32 lengthDecStr = cryptStream.Read(strData, 0, strData.Length);
             cryptStream.Close();
             rijndael.Clear();
-            String text = Encoding.UTF8.GetString(strData, 0, lengthDecStr);
-            return text;
+            return Encoding.UTF8.GetString(strData, 0, lengthDecStr);
         }
 
     }	

@@ -64,11 +64,9 @@ namespace dalveNex
 
                 // Das Passwort wurde in der Config Datei verschluesselt hinterlegt und muss hier wieder entschluesselt werden
                 SecurePassword securePassword = new SecurePassword();
-                String CrPass = config.Password;
                 // The passphrase must be the same as the one the configuration tool used in Crypt;
                 // a different one fails the padding check or produces garbled text.
-                string DcPass = securePassword.DeCrypt(CrPass, "PASSPHRASE_PLACEHOLDER");
-                password = DcPass;
+                password = securePassword.DeCrypt(config.Password, "PASSPHRASE_PLACEHOLDER");
 
                 hotfix = config.Hotfix;
                 intervall = config.Intervall;
@@ -389,8 +387,7 @@ namespace dalveNex
             byte[] buf = mem.ToArray();
             cry.Close();
             aes.Clear();
-            string base64String = Convert.ToBase64String(buf);
-            return base64String;
+            return Convert.ToBase64String(buf);
         }
 
         public String DeCrypt(String str, String pw)
@@ -417,8 +414,7 @@ namespace dalveNex
             int e = cry.Read(s, 0, s.Length);
             cry.Close();
             aes.Clear();
-            string base64String = UTF8Encoding.UTF8.GetString(s,0,e);
-            return base64String;
+            return UTF8Encoding.UTF8.GetString(s,0,e);
         }
     }
 }
