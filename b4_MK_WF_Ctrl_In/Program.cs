@@ -413,7 +413,7 @@ namespace b4_MK_WF_Ctrl_In
 
             // IV auslesen und dadurch ein Versatz verhindern
             // vor dem eigentlichen Text erwartet .NET immer den IV
-            Byte[] iv = new Byte[16];
+            Byte[] iv = new Byte[lengthIV];
             // The first 16 bytes are the IV that Crypt wrote in front of the ciphertext; reading
             // them here moves the stream past them so the decryptor sees only ciphertext.
             memStream.Read(iv, 0, lengthIV);    // IV steht am Anfang des Datenstroms
