@@ -309,9 +309,9 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             this.Cursor = Cursors.WaitCursor;
 
-            string ssi = string.Empty;
-            string sss = string.Empty;
-            string ssv = string.Empty;
+            string servername = string.Empty;
+            string instanzname = string.Empty;
+            string version = string.Empty;
             int pos = 0;
 
 
@@ -322,28 +322,28 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
             foreach (DataRow row in dataTable.Rows)
             {
-                ssi = row[0].ToString();
-                if (ssi.Contains(@"\"))
+                servername = row[0].ToString();
+                if (servername.Contains(@"\"))
                 {
                     // The enumerator can report the server name together with an instance, so only
                     // the host part before the backslash is kept. Columns 1 and 3 are InstanceName
                     // and Version.
-                    pos = ssi.IndexOf(@"\");
-                    ssi = ssi.Substring(0, pos).Trim();
+                    pos = servername.IndexOf(@"\");
+                    servername = servername.Substring(0, pos).Trim();
                 }
-                sss = row[1].ToString();
-                ssv = row[3].ToString();
+                instanzname = row[1].ToString();
+                version = row[3].ToString();
 
-                if (sss == string.Empty)
+                if (instanzname == string.Empty)
                 {
                     // Builds list entries such as "db1\INST1     (version)".
                     // comboBoxLocateServerCS_SelectedIndexChanged splits at the first space, so
                     // host and instance must not contain spaces.
-                    comboBoxLocateServerCS.Items.Add(ssi + "     (" + ssv + ")");
+                    comboBoxLocateServerCS.Items.Add(servername + "     (" + version + ")");
                 }
                 else
                 {
-                    comboBoxLocateServerCS.Items.Add(ssi + @"\" + sss + "     (" + ssv + ")");
+                    comboBoxLocateServerCS.Items.Add(servername + @"\" + instanzname + "     (" + version + ")");
                 }
             }
 
@@ -365,37 +365,37 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             int pos = 0;
             int posp = 0;
-            string ss = string.Empty;
-            string se = string.Empty;
-            string si = string.Empty;
+            string eintrag = string.Empty;
+            string server = string.Empty;
+            string instanz = string.Empty;
 
-            ss = comboBoxLocateServerCS.SelectedItem.ToString();
+            eintrag = comboBoxLocateServerCS.SelectedItem.ToString();
 
             // Cuts off the version part that buttonLocateServerCS_Click adds after the spaces.
-            if (ss.Contains(" "))
+            if (eintrag.Contains(" "))
             {
-                pos = ss.IndexOf(" ");
-                ss = ss.Substring(0, pos);
+                pos = eintrag.IndexOf(" ");
+                eintrag = eintrag.Substring(0, pos);
             }
 
             // Without a backslash, the whole entry is the server and the instance is cleared. For
             // example, "db1\INST1" gives server "db1" and instance "INST1".
-            if (!ss.Contains(@"\"))
+            if (!eintrag.Contains(@"\"))
             {
-                se = ss.Trim();
-                si = string.Empty;
+                server = eintrag.Trim();
+                instanz = string.Empty;
             }
             else
             {
-                posp = ss.IndexOf(@"\");
-                se = ss.Substring(0, posp).Trim();
-                si = ss.Substring(posp + 1).Trim();
+                posp = eintrag.IndexOf(@"\");
+                server = eintrag.Substring(0, posp).Trim();
+                instanz = eintrag.Substring(posp + 1).Trim();
             }
 
-            if (se != string.Empty)
+            if (server != string.Empty)
             {
-                textBoxDatenbankserverCS.Text = se;
-                textBoxInstanzCS.Text = si;
+                textBoxDatenbankserverCS.Text = server;
+                textBoxInstanzCS.Text = instanz;
             }
             else
             {
@@ -408,36 +408,36 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             GetVariables();
 
-            string cs = string.Empty;
+            string connstrcs = string.Empty;
             // Same connection string rules as MakeConnectionCS, but against master, because only
             // the database list is needed.
             if (portcs == "0")
             {
                 if ((dbservercs != string.Empty) && (instanzcs == string.Empty))
                 {
-                    cs = "Data Source=" + dbservercs + ";Initial Catalog=master" + ";User Id=" + usercs + ";Password=" + passwordcs + ";";
+                    connstrcs = "Data Source=" + dbservercs + ";Initial Catalog=master" + ";User Id=" + usercs + ";Password=" + passwordcs + ";";
                 }
                 else
                 {
-                    cs = "Data Source=" + dbservercs + @"\" + instanzcs + ";Initial Catalog=master" + ";User Id=" + usercs + ";Password=" + passwordcs + ";";
+                    connstrcs = "Data Source=" + dbservercs + @"\" + instanzcs + ";Initial Catalog=master" + ";User Id=" + usercs + ";Password=" + passwordcs + ";";
                 }
             }
             else
             {
                  if ((dbservercs != string.Empty) && (instanzcs == string.Empty))
                 {
-                    cs = "Data Source=" + dbservercs + "," + portcs + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + usercs + ";Password=" + passwordcs + ";";
+                    connstrcs = "Data Source=" + dbservercs + "," + portcs + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + usercs + ";Password=" + passwordcs + ";";
                 }
                 else
                 {
-                    cs = "Data Source=" + dbservercs + @"\" + instanzcs + "," + portcs + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + usercs + ";Password=" + passwordcs + ";";
+                    connstrcs = "Data Source=" + dbservercs + @"\" + instanzcs + "," + portcs + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + usercs + ";Password=" + passwordcs + ";";
                 }
             }
 
             
             try
             {
-                using (var conncs = new SqlConnection(cs))
+                using (var conncs = new SqlConnection(connstrcs))
                 {
                     this.Cursor = Cursors.WaitCursor;
                     conncs.Open();
@@ -474,13 +474,13 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
         private void comboBoxLocateDatabaseCS_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string si = string.Empty;
+            string datenbank = string.Empty;
 
-            si = comboBoxLocateDatabaseCS.SelectedItem.ToString();
+            datenbank = comboBoxLocateDatabaseCS.SelectedItem.ToString();
 
-            if (si != string.Empty)
+            if (datenbank != string.Empty)
             {
-                textBoxDatenbankCS.Text = si.Trim();
+                textBoxDatenbankCS.Text = datenbank.Trim();
             }
             else
             {
@@ -793,9 +793,9 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             this.Cursor = Cursors.WaitCursor;
 
-            string ssi = string.Empty;
-            string sss = string.Empty;
-            string ssv = string.Empty;
+            string servername = string.Empty;
+            string instanzname = string.Empty;
+            string version = string.Empty;
             int pos = 0;
 
 
@@ -806,22 +806,22 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
             foreach (DataRow row in dataTable.Rows)
             {
-                ssi = row[0].ToString();
-                if (ssi.Contains(@"\"))
+                servername = row[0].ToString();
+                if (servername.Contains(@"\"))
                 {
-                    pos = ssi.IndexOf(@"\");
-                    ssi = ssi.Substring(0, pos).Trim();
+                    pos = servername.IndexOf(@"\");
+                    servername = servername.Substring(0, pos).Trim();
                 }
-                sss = row[1].ToString();
-                ssv = row[3].ToString();
+                instanzname = row[1].ToString();
+                version = row[3].ToString();
 
-                if (sss == string.Empty)
+                if (instanzname == string.Empty)
                 {
-                    comboBoxLocateServerB4.Items.Add(ssi + "     (" + ssv + ")");
+                    comboBoxLocateServerB4.Items.Add(servername + "     (" + version + ")");
                 }
                 else
                 {
-                    comboBoxLocateServerB4.Items.Add(ssi + @"\" + sss + "     (" + ssv + ")");
+                    comboBoxLocateServerB4.Items.Add(servername + @"\" + instanzname + "     (" + version + ")");
                 }
             }
 
@@ -841,34 +841,34 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             int pos = 0;
             int posp = 0;
-            string ss = string.Empty;
-            string se = string.Empty;
-            string si = string.Empty;
+            string eintrag = string.Empty;
+            string server = string.Empty;
+            string instanz = string.Empty;
 
-            ss = comboBoxLocateServerB4.SelectedItem.ToString();
+            eintrag = comboBoxLocateServerB4.SelectedItem.ToString();
 
-            if (ss.Contains(" "))
+            if (eintrag.Contains(" "))
             {
-                pos = ss.IndexOf(" ");
-                ss = ss.Substring(0, pos);
+                pos = eintrag.IndexOf(" ");
+                eintrag = eintrag.Substring(0, pos);
             }
 
-            if (!ss.Contains(@"\"))
+            if (!eintrag.Contains(@"\"))
             {
-                se = ss.Trim();
-                si = string.Empty;
+                server = eintrag.Trim();
+                instanz = string.Empty;
             }
             else
             {
-                posp = ss.IndexOf(@"\");
-                se = ss.Substring(0, posp).Trim();
-                si = ss.Substring(posp + 1).Trim();
+                posp = eintrag.IndexOf(@"\");
+                server = eintrag.Substring(0, posp).Trim();
+                instanz = eintrag.Substring(posp + 1).Trim();
             }
 
-            if (se != string.Empty)
+            if (server != string.Empty)
             {
-                textBoxDatenbankserverB4.Text = se;
-                textBoxInstanzB4.Text = si;
+                textBoxDatenbankserverB4.Text = server;
+                textBoxInstanzB4.Text = instanz;
             }
             else
             {
@@ -881,33 +881,33 @@ namespace b4_MK_MK_Msg_Out_Configuration
         {
             GetVariables();
 
-            string b4 = string.Empty;
+            string connstrb4 = string.Empty;
             if (portb4 == "0")
             {
                 if ((dbserverb4 != string.Empty) && (instanzb4 == string.Empty))
                 {
-                    b4 = "Data Source=" + dbserverb4 + ";Initial Catalog=master" + ";User Id=" + userb4 + ";Password=" + passwordb4 + ";";
+                    connstrb4 = "Data Source=" + dbserverb4 + ";Initial Catalog=master" + ";User Id=" + userb4 + ";Password=" + passwordb4 + ";";
                 }
                 else
                 {
-                    b4 = "Data Source=" + dbserverb4 + @"\" + instanzb4 + ";Initial Catalog=master" + ";User Id=" + userb4 + ";Password=" + passwordb4 + ";";
+                    connstrb4 = "Data Source=" + dbserverb4 + @"\" + instanzb4 + ";Initial Catalog=master" + ";User Id=" + userb4 + ";Password=" + passwordb4 + ";";
                 }
             }
             else
             {
                 if ((dbserverb4 != string.Empty) && (instanzb4 == string.Empty))
                 {
-                    b4 = "Data Source=" + dbserverb4 + "," + portb4 + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + userb4 + ";Password=" + passwordb4 + ";";
+                    connstrb4 = "Data Source=" + dbserverb4 + "," + portb4 + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + userb4 + ";Password=" + passwordb4 + ";";
                 }
                 else
                 {
-                    b4 = "Data Source=" + dbserverb4 + @"\" + instanzb4 + "," + portb4 + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + userb4 + ";Password=" + passwordb4 + ";";
+                    connstrb4 = "Data Source=" + dbserverb4 + @"\" + instanzb4 + "," + portb4 + ";Network Library=DBMSSOCN;Initial Catalog=master" + ";User ID=" + userb4 + ";Password=" + passwordb4 + ";";
                 }
             }
 
             try
             {
-                using (var connb4 = new SqlConnection(b4))
+                using (var connb4 = new SqlConnection(connstrb4))
                 {
                     this.Cursor = Cursors.WaitCursor;
                     connb4.Open();
@@ -940,13 +940,13 @@ namespace b4_MK_MK_Msg_Out_Configuration
 
         private void comboBoxLocateDatabaseB4_SelectedIndexChanged(object sender, EventArgs e)
         {
-            string si = string.Empty;
+            string datenbank = string.Empty;
 
-            si = comboBoxLocateDatabaseB4.SelectedItem.ToString();
+            datenbank = comboBoxLocateDatabaseB4.SelectedItem.ToString();
 
-            if (si != string.Empty)
+            if (datenbank != string.Empty)
             {
-                textBoxDatenbankB4.Text = si.Trim();
+                textBoxDatenbankB4.Text = datenbank.Trim();
             }
             else
             {
